@@ -14,11 +14,6 @@ namespace Launcher.AutoUpdate
     internal class UpdateChecker
     {
         /// <summary>
-        /// バージョン情報取得先サーバ
-        /// </summary>
-        private const string Url = "https://updates.circle.example/thatd/patches/version.txt";
-
-        /// <summary>
         /// updaterのパス
         /// </summary>
         private const string UpdaterDir = @"Updater\";
@@ -123,7 +118,7 @@ namespace Launcher.AutoUpdate
             {
                 var cred = new CredentialCache();
                 client.Credentials = cred;
-                var data = client.DownloadData(Url);
+                var data = client.DownloadData(Properties.Settings.Default.UpdateUrl);
 
                 // 文字列化
                 var version = Encoding.UTF8.GetString(data);

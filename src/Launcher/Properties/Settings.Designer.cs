@@ -12,5 +12,17 @@ namespace Launcher.Properties {
                 return defaultInstance;
             }
         }
+        
+        /// <summary>
+        /// バージョン情報取得先サーバ
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://updates.circle.example/thatd/patches/version.txt")]
+        public string UpdateUrl {
+            get {
+                return ((string)(this["UpdateUrl"]));
+            }
+        }
     }
 }
