@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
@@ -57,14 +58,16 @@ namespace Launcher
                     // WaitForExit blocks the UI thread, so the launcher does not respond until the
                     // game exits.
                     proc.WaitForExit();
+                    proc.Dispose();
                 }
                 else
                 {
                     MessageBox.Show("実行ファイルが見つかりません。再インストールしてください。");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("ゲームの起動に失敗しました。\n" + ex.Message);
             }
         }
 
@@ -72,7 +75,6 @@ namespace Launcher
         {
             try
             {
-                // Start failures are swallowed by the catch below, so nothing is shown.
                 string AppName = "./thatd3d/TohoATD3D.exe";
 
                 if (File.Exists(AppName))
@@ -84,14 +86,16 @@ namespace Launcher
                     proc.StartInfo.FileName = AppName;
                     proc.Start();
                     proc.WaitForExit();
+                    proc.Dispose();
                 }
                 else
                 {
                     MessageBox.Show("実行ファイルが見つかりません。再インストールしてください。");
                 }
             }
-            catch
-            {                           
+            catch (Exception ex)
+            {
+                MessageBox.Show("ゲームの起動に失敗しました。\n" + ex.Message);
             }
         }
     }
