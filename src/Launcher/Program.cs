@@ -7,8 +7,7 @@ namespace Launcher
 {
     /// <summary>
     /// The four digit constants are joined into the version that CheckVersion compares with the
-    /// server, e.g. "5"+"0"+"1"+"6" gives 5016. VersionKey parses its own literal, so changing the
-    /// constants does not change it.
+    /// server, e.g. "5"+"0"+"1"+"6" gives 5016. VersionKey parses the same joined constants.
     /// </summary>
     internal class Version
     {
@@ -27,7 +26,7 @@ namespace Launcher
         }
         static Version()
         {
-            VersionKey = int.Parse("5016");
+            VersionKey = int.Parse(VersionNumber0 + VersionNumber1 + VersionNumber2 + VersionNumber3);
         }
     }
 
