@@ -31,7 +31,7 @@ namespace Launcher.AutoUpdate
         /// <summary>
         /// アップデーターを起動
         /// </summary>
-        /// <returns>UpdaterCheckErrorType.OK = 起動成功, UpdaterCheckErrorType.Used = アップデータが使用中, UpdaterCheckErrorType.Failed = 起動失敗</returns>
+        /// <returns>UpdateCheckerErrorType.OK = 起動成功, UpdateCheckerErrorType.Used = アップデータが使用中, UpdateCheckerErrorType.Failed = 起動失敗</returns>
         public static UpdateCheckerErrorType StartUpdater()
         {
             // updaterの存在チェック
@@ -64,7 +64,7 @@ namespace Launcher.AutoUpdate
 
             try
             {
-                var process = Process.Start(UpdaterFiles[0]);
+                Process.Start(UpdaterFiles[0]);
             }
             catch
             {
